@@ -73,7 +73,6 @@ namespace DoseConverterTester
                 Console.Write("\n\n\nKortdose value to lookup: ");
                 string kortdoseValue = Console.ReadLine();                            
 
-                var doseConverter2 = doseConverter;
                 var codeValue = new Alvitia.DoseConverter.DataModel.Stds.CV { V = kortdoseValue };
                 // The result value type is always V "1" with DN "stykki", whatever short-dose
                 // value is entered.
@@ -82,7 +81,7 @@ namespace DoseConverterTester
                     V = "1",
                     DN = "stykki"
                 };
-                var structuredDose = doseConverter2.GetStructuredDose(codeValue, doseResultValueType);
+                var structuredDose = doseConverter.GetStructuredDose(codeValue, doseResultValueType);
                 Console.Write(string.Format("\nStructured kortdose: {0}", structuredDose.DoseringXml));
                 
                 // Waiting for ENTER keeps the console window open so the structured XML can be
